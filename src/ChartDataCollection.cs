@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
-using GenecTools;
+using SynelixTools;
 
 
 #endregion

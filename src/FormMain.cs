@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using GenecTools;
+using SynelixTools;
 
 namespace MyWeight
 {
@@ -316,7 +316,7 @@ namespace MyWeight
 				labelWeight.Text = string.Format("{0} {1} {2}", 
 					MyWeight.Properties.Resources.FormMainWeight1, 
 					df.LastRecord.WeightInUnits(df.Profile.Units).ToString("0.0"), 
-					df.Profile.Units == ExportFormat.EUnits.Metric ? MyWeight.Properties.Resources.FormMainWeightKg : MyWeight.Properties.Resources.FormMainWeightLbs);
+					df.Profile.Units == EUnits.Metric ? MyWeight.Properties.Resources.FormMainWeightKg : MyWeight.Properties.Resources.FormMainWeightLbs);
 
 				BMIRangeCollection brc = new BMIRangeCollection();
 				float WeightMax = brc.ExpectedWeightMax(df.LastRecord.HeightInUnits(df.Profile.Units), Tools.AgeInMonths(df.Profile.BirthDay, System.DateTime.Now.Date), df.Profile.SexFemale, df.Profile.Units);
@@ -329,7 +329,7 @@ namespace MyWeight
 					labelStatus.Text = string.Format("{0} {1} {2} {3}", 
 						MyWeight.Properties.Resources.FormMainStatus2,
 						(df.LastRecord.WeightInUnits(df.Profile.Units) - WeightMax).ToString("0.0"),
-						df.Profile.Units == ExportFormat.EUnits.Metric ? MyWeight.Properties.Resources.FormMainWeightKg : MyWeight.Properties.Resources.FormMainWeightLbs,
+						df.Profile.Units == EUnits.Metric ? MyWeight.Properties.Resources.FormMainWeightKg : MyWeight.Properties.Resources.FormMainWeightLbs,
 						MyWeight.Properties.Resources.FormMainStatus3);
 				}
 				else
@@ -339,7 +339,7 @@ namespace MyWeight
 						labelStatus.Text = string.Format("{0} {1} {2} {3}", 
 							MyWeight.Properties.Resources.FormMainStatus2,
 							(WeightMin - df.LastRecord.WeightInUnits(df.Profile.Units)).ToString("0.0"),
-							df.Profile.Units == ExportFormat.EUnits.Metric ? MyWeight.Properties.Resources.FormMainWeightKg : MyWeight.Properties.Resources.FormMainWeightLbs,
+							df.Profile.Units == EUnits.Metric ? MyWeight.Properties.Resources.FormMainWeightKg : MyWeight.Properties.Resources.FormMainWeightLbs,
 							MyWeight.Properties.Resources.FormMainStatus4);
 					}
 					else

@@ -710,9 +710,9 @@ namespace MyWeight
                     // For example, switching from imperial to metric turns 70.0 inches into 177.8
                     // cm. Switching back gives 70.0 again because of the one-decimal display.
                     if(rbMetric.Checked)
-                        val = (float)GenecTools.Tools.InchesToCentimeters(val);
+                        val = (float)SynelixTools.Tools.InchesToCentimeters(val);
                     else 
-                        val = (float)GenecTools.Tools.CentimetersToInches(val);
+                        val = (float)SynelixTools.Tools.CentimetersToInches(val);
 
                     // The result is rounded to one decimal for display, so repeated toggling can
                     // drift slightly.

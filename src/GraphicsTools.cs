@@ -282,7 +282,7 @@ namespace MyWeight
         // Draw at corrected position
         //---------
         if (!isOutOfBounds || autoAdjust)
-          _G.DrawString(text, f, b, newX, newY, new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip));
+          DoDrawRotatedString(text, f, b, newX, newY, angle);
         return;
       }
       else
@@ -332,7 +332,7 @@ namespace MyWeight
         // Draw at corrected position
         //---------
         if (!isOutOfBounds || autoAdjust)
-          _G.DrawString(text, f, b, newX, newY, new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip));
+          DoDrawRotatedString(text, f, b, newX, newY, angle);
       }
     }
 
@@ -369,7 +369,19 @@ namespace MyWeight
       lf.PitchAndFamily = 0;
       lf.FaceName = faceName;
 
-      return Font.FromLogFont(lf);
+      // The font itself carries no angle here: the escapement is applied by
+      // DoDrawRotatedString, counter-clockwise about the text's top-left corner.
+      return new Font(lf.FaceName, -lf.Height, GraphicsUnit.Pixel);
+    }
+
+    //#################################################################################
+    private void DoDrawRotatedString(string text, Font f, Brush b, int x, int y, float angle)
+    {
+      System.Drawing.Drawing2D.GraphicsState state = _G.Save();
+      _G.TranslateTransform(x, y);
+      _G.RotateTransform(-angle);
+      _G.DrawString(text, f, b, 0, 0, new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip));
+      _G.Restore(state);
     }
     #endregion
   }

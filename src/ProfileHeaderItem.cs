@@ -50,7 +50,7 @@ namespace MyWeight
                     case 2: Units = arr[i] == "M"? EUnits.Metric : EUnits.Imperial; break;
                     // Height is stored with a full stop. It is switched to the local separator
                     // before parsing.
-                    case 3: Height = float.Parse(GenecTools.Tools.SetCorrectDecimalSeparator(arr[i])); break;
+                    case 3: Height = float.Parse(SynelixTools.Tools.SetCorrectDecimalSeparator(arr[i])); break;
                     // Fixed positions of yyyy-MM-dd: year at 0, month at 5, day at 8.
                     case 4: BirthDay = new DateTime(int.Parse(arr[i].Substring(0, 4)),
                                                     int.Parse(arr[i].Substring(5, 2)),
@@ -67,7 +67,7 @@ namespace MyWeight
                 Version,
                 Name.Replace(";", SeparatorReplacement),
                 Units == EUnits.Metric ? "M" : "I",
-                GenecTools.Tools.SetFullstopDecimalSeparator(Height.ToString("0.0")),
+                SynelixTools.Tools.SetFullstopDecimalSeparator(Height.ToString("0.0")),
                 BirthDay.ToString("yyyy-MM-dd"),
                 SexFemale ? "F" : "M"
                 );

@@ -1,5 +1,5 @@
 using System;
-using GenecTools;
+using SynelixTools;
 
 namespace MyWeight
 {

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MyWeight.Tests
+{
+  /// <summary>
+  /// A new, empty data folder made the current one, as the program uses it when the registry
+  /// names no folder. English resources, as Program.Main sets them.
+  /// </summary>
+  public class DataFolder : IDisposable
+  {
+    private readonly string _Old = Environment.CurrentDirectory;
+    public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mw" + Guid.NewGuid().ToString("N"));
+
+    public DataFolder()
+    {
+      Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software\\Synelix\\MyWeight").SetValue("Folder", "");
+      Directory.CreateDirectory(Path);
+      File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "bmiagerev.dat"), System.IO.Path.Combine(Path, "bmiagerev.dat"));
+      Environment.CurrentDirectory = Path;
+      Properties.Resources.Culture = CultureInfo.InvariantCulture;
+    }
+
+    public void Dispose()
+    {
+      Environment.CurrentDirectory = _Old;
+      Directory.Delete(Path, true);
+    }
+  }
+
+  /// <summary>
+  /// Steps a user takes, run in order by a timer that keeps ticking inside the modal loops the
+  /// program opens. Each step waits until its form is the topmost one.
+  /// </summary>
+  public class Script
+  {
+    private readonly Queue<KeyValuePair<Func<Form, bool>, Action<Form>>> _Steps = new Queue<KeyValuePair<Func<Form, bool>, Action<Form>>>();
+    private Exception _Error;
+    private DateTime _Deadline;
+    private bool _Pending;
+    /// <summary>Captions and texts of the message boxes met, in order.</summary>
+    public readonly List<string> Boxes = new List<string>();
+
+    public static Form Top
+    {
+      get { return Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible); }
+    }
+
+    public Script Then<T>(Action<T> act) where T : Form
+    {
+      _Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f is T, f => act((T)f)));
+      return this;
+    }
+
+    /// <summary>Closes the next message box with the named button, noting its caption.</summary>
+    public Script Box(string button = "OK")
+    {
+      _Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f.GetType().Name == "MessageBoxForm", f =>
+      {
+        Boxes.Add(f.Text);
+        Button b = f.Controls.OfType<Button>().First(c => c.Text.Replace("&", "") == button);
+        b.PerformClick();
+      }));
+      return this;
+    }
+
+    public void Run(Action start, int seconds = 30)
+    {
+      Timer timer = new Timer();
+      timer.Interval = 50;
+      timer.Tick += Tick;
+      _Deadline = DateTime.Now.AddSeconds(seconds);
+      timer.Start();
+      try { start(); }
+      finally { timer.Stop(); timer.Dispose(); }
+      if (_Error != null) throw new Exception("step failed", _Error);
+      Assert.True(_Steps.Count == 0, _Steps.Count + " steps not reached; boxes: " + string.Join(" | ", Boxes));
+    }
+
+    private void Tick(object sender, EventArgs e)
+    {
+      Form top = Top;
+      if (DateTime.Now > _Deadline || _Error != null)
+      {
+        if (_Error == null) _Error = new TimeoutException("waiting at " + (top == null ? "no form" : top.GetType().Name) + "; boxes: " + string.Join(" | ", Boxes));
+        foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToArray()) f.Close();
+        return;
+      }
+      if (top == null || _Steps.Count == 0 || !_Steps.Peek().Key(top)) return;
+      if (_Pending) return;
+      // Posted, not run here: Mono fires no timer tick while its handler runs, so a step that
+      // opens a dialog must leave the handler first.
+      Action<Form> act = _Steps.Dequeue().Value;
+      _Pending = true;
+      top.BeginInvoke((MethodInvoker)delegate
+      {
+        _Pending = false;
+        try { act(top); }
+        catch (Exception ex) { _Error = ex; }
+      });
+    }
+
+    /// <summary>A private field of a form, such as a control.</summary>
+    public static T F<T>(object o, string name)
+    {
+      for (Type t = o.GetType(); t != null; t = t.BaseType)
+      {
+        FieldInfo fi = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        if (fi != null) return (T)fi.GetValue(o);
+      }
+      throw new MissingFieldException(o.GetType().Name, name);
+    }
+
+    public static void Click(object o, string name)
+    {
+      object c = F<object>(o, name);
+      if (c is MenuItem) ((MenuItem)c).PerformClick();
+      else ((Button)c).PerformClick();
+    }
+  }
+}
