@@ -65,7 +65,7 @@ namespace MyWeight.Tests
     {
       _Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f.GetType().Name == "MessageBoxForm", f =>
       {
-        Boxes.Add(f.Text);
+        Boxes.Add(f.Text + ": " + F<string>(f, "msgbox_text"));
         Button b = f.Controls.OfType<Button>().First(c => c.Text.Replace("&", "") == button);
         b.PerformClick();
       }));
@@ -91,7 +91,8 @@ namespace MyWeight.Tests
       if (DateTime.Now > _Deadline || _Error != null)
       {
         if (_Error == null) _Error = new TimeoutException("waiting at " + (top == null ? "no form" : top.GetType().Name) + "; boxes: " + string.Join(" | ", Boxes));
-        foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToArray()) f.Close();
+        // One form a tick, so that each modal loop ends before the one beneath it.
+        if (top != null) top.Close();
         return;
       }
       if (top == null || _Steps.Count == 0 || !_Steps.Peek().Key(top)) return;
@@ -106,6 +107,50 @@ namespace MyWeight.Tests
         try { act(top); }
         catch (Exception ex) { _Error = ex; }
       });
+    }
+
+    /// <summary>Runs the program as it starts, through Program.Main.</summary>
+    public static void Start()
+    {
+      typeof(Settings).Assembly.GetType("MyWeight.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+    }
+
+    /// <summary>Writes a profile file with its records, as the program writes it.</summary>
+    public static void Profile(string file, string name, EUnits units, float height, DateTime birthDay, bool female, params WeightRecordItem[] records)
+    {
+      DataFile df = new DataFile(file);
+      df.Profile.Name = name;
+      df.Profile.Units = units;
+      df.Profile.Height = height;
+      df.Profile.BirthDay = birthDay;
+      df.Profile.SexFemale = female;
+      df.Records.AddRange(records);
+      df.WriteFile();
+    }
+
+    public static WeightRecordItem Rec(int daysAgo, float weight, float height = 170, EUnits units = EUnits.Metric, string info = "")
+    {
+      return new WeightRecordItem(DateTime.Now.Date.AddDays(-daysAgo), height, weight, units, info);
+    }
+
+    public static void Ini(string lastProfile, bool newResultAtStartup = false)
+    {
+      Settings s = new Settings();
+      s.LastProfileFileName = lastProfile;
+      s.NewResultAtStartup = newResultAtStartup;
+      s.WriteSettings();
+    }
+
+    public static void Set(object form, string name, string text)
+    {
+      F<Control>(form, name).Text = text;
+    }
+
+    public static void Check(object form, string name)
+    {
+      Control c = F<Control>(form, name);
+      if (c is RadioButton) ((RadioButton)c).Checked = true;
+      else ((CheckBox)c).Checked = true;
     }
 
     /// <summary>A private field of a form, such as a control.</summary>
