@@ -491,16 +491,12 @@ namespace MyWeight
                     _WeightRecord.Units = this.rbMetric.Checked ? EUnits.Metric : EUnits.Imperial;
                     _WeightRecord.Info = tbInfo.Text.Trim();
 
-                    // When the new date already holds a record, the edited entry is written over
-                    // the entry at its old date. Otherwise any record at the new date is deleted
-                    // first, then the entry at the old date is replaced.
-                    if (_DataFile.FindRecordByDate(_WeightRecord.Date) != null)
-                        _DataFile.UpdateRecordByDate(precDate, _WeightRecord);
-                    else
-                    {
+                    // When the date moved onto another record, which the user has agreed to
+                    // overwrite, that record is deleted first; then the entry at the old date is
+                    // replaced.
+                    if (_WeightRecord.Date != precDate)
                         _DataFile.DeleteRecordByDate(_WeightRecord.Date);
-                        _DataFile.UpdateRecordByDate(precDate, _WeightRecord);
-                    }
+                    _DataFile.UpdateRecordByDate(precDate, _WeightRecord);
 
                     _DataFile.Profile.Height = _DataFile.LastRecord.Height;
                     _DataFile.WriteFile();

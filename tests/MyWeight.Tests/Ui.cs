@@ -46,6 +46,7 @@ namespace MyWeight.Tests
     private Exception _Error;
     private DateTime _Deadline;
     private bool _Pending;
+    private static bool _Holding;
     /// <summary>Captions and texts of the message boxes met, in order.</summary>
     public readonly List<string> Boxes = new List<string>();
 
@@ -96,7 +97,7 @@ namespace MyWeight.Tests
         return;
       }
       if (top == null || _Steps.Count == 0 || !_Steps.Peek().Key(top)) return;
-      if (_Pending) return;
+      if (_Pending || _Holding) return;
       // Posted, not run here: Mono fires no timer tick while its handler runs, so a step that
       // opens a dialog must leave the handler first.
       Action<Form> act = _Steps.Dequeue().Value;
@@ -107,6 +108,21 @@ namespace MyWeight.Tests
         try { act(top); }
         catch (Exception ex) { _Error = ex; }
       });
+    }
+
+    /// <summary>Lets the program run for a while inside a step, as while a panel is held.</summary>
+    public static void Pump(int ms)
+    {
+      _Holding = true;
+      DateTime end = DateTime.Now.AddMilliseconds(ms);
+      while (DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(5); }
+      _Holding = false;
+    }
+
+    /// <summary>Calls a private method of a form, such as an event handler.</summary>
+    public static object Call(object o, string name, params object[] args)
+    {
+      return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
     }
 
     /// <summary>Runs the program as it starts, through Program.Main.</summary>

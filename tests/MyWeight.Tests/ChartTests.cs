@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Xunit;
+using static MyWeight.Tests.Script;
+
+namespace MyWeight.Tests
+{
+  public class ChartTests
+  {
+    private static readonly DateTime B = new DateTime(2026, 9, 1);
+
+    /// <summary>The chart as the results screen paints it, with the blue weight line's pixels.</summary>
+    private static List<Point> Paint(FormResults f, out Bitmap bmp)
+    {
+      PictureBox pb = F<PictureBox>(f, "pbChart");
+      bmp = new Bitmap(pb.Width, pb.Height);
+      using (Graphics g = Graphics.FromImage(bmp))
+        Call(f, "pbChart_Paint", pb, new PaintEventArgs(g, new Rectangle(Point.Empty, pb.Size)));
+      List<Point> blue = new List<Point>();
+      for (int x = 0; x < bmp.Width; x++)
+        for (int y = 0; y < bmp.Height; y++)
+          if (bmp.GetPixel(x, y).ToArgb() == Color.Blue.ToArgb()) blue.Add(new Point(x, y));
+      return blue;
+    }
+
+    private static bool Has(Bitmap bmp, Color c)
+    {
+      for (int x = 0; x < bmp.Width; x++)
+        for (int y = 0; y < bmp.Height; y++)
+          if (bmp.GetPixel(x, y).ToArgb() == c.ToArgb()) return true;
+      return false;
+    }
+
+    [Fact]
+    public void ChartDrawsTheWeightLineForEachPeriodAndOrientation()
+    {
+      using (new DataFolder())
+      {
+        // 100 kg falling to 60 over 40 days, then flat for a week
+        Profile("prof01.mwd", "Anna", EUnits.Metric, 170, new DateTime(1980, 1, 1), true,
+          new WeightRecordItem(B, 170, 100, EUnits.Metric, ""), new WeightRecordItem(B.AddDays(40), 170, 60, EUnits.Metric, ""), new WeightRecordItem(B.AddDays(47), 170, 60, EUnits.Metric, ""));
+        Ini("prof01.mwd");
+        Dictionary<string, List<Point>> lines = new Dictionary<string, List<Point>>();
+        bool band = false, text = false, pickers = false;
+        Script s = new Script()
+          .Then<FormMain>(f => Click(f, "buttonViewResults"))
+          .Then<FormResults>(f =>
+          {
+            Bitmap bmp;
+            foreach (string period in new[] { "menuItemAll", "menuItemYear", "menuItemMonth", "menuItemWeek" })
+            {
+              Click(f, period);
+              lines[period] = Paint(f, out bmp);
+              band = Has(bmp, Color.LightGreen);
+              text = Has(bmp, Color.Red);
+            }
+            Click(f, "menuItemTurnedRight");
+            lines["turned"] = Paint(f, out bmp);
+            Click(f, "menuItemNormal");
+            Click(f, "menuItemCustom");
+            pickers = F<Panel>(f, "panelDatesRange").Visible;
+            F<DateTimePicker>(f, "dtDateFrom").Value = B.AddDays(-30);
+            F<DateTimePicker>(f, "dtDateTo").Value = B.AddDays(-1);
+            lines["custom"] = Paint(f, out bmp);
+            text &= Has(bmp, Color.Red);
+            F<DateTimePicker>(f, "dtDateTo").Value = B.AddDays(10);
+            lines["custom2"] = Paint(f, out bmp);
+            Click(f, "menuItemBack");
+          })
+          .Then<FormMain>(f => Click(f, "menuItemExit"));
+        s.Run(Start);
+
+        Func<string, int> drop = k => Right(lines[k]).Y - Left(lines[k]).Y;
+        Assert.True(band && text && pickers, band + " " + text + " " + pickers);
+        Assert.True(drop("menuItemAll") > 100, "all " + drop("menuItemAll"));
+        Assert.Equal(drop("menuItemAll"), drop("menuItemYear"));
+        Assert.True(drop("menuItemMonth") > 0, "month " + drop("menuItemMonth"));
+        Assert.Equal(0, drop("menuItemWeek"));
+        Assert.True(lines["turned"].TrueForAll(p => p.X == lines["turned"][0].X), "turned right: the flat week is one column");
+        Assert.Empty(lines["custom"]);
+        Assert.True(drop("custom2") > 0, "custom " + drop("custom2"));
+      }
+    }
+
+    private static Point Left(List<Point> l) { return l.Find(p => p.X == l[0].X); }
+    private static Point Right(List<Point> l) { return l.FindLast(p => p.X == l[l.Count - 1].X); }
+  }
+}
