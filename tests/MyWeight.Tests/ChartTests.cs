@@ -59,13 +59,29 @@ namespace MyWeight.Tests
             Click(f, "menuItemTurnedRight");
             lines["turned"] = Paint(f, out bmp);
             Click(f, "menuItemNormal");
+            Click(f, "menuItemBack");
+          })
+          .Then<FormMain>(f =>
+          {
+            // the custom range, as the date pickers hold it from the last time
+            FormResults.SessionDateFrom = B.AddDays(-30);
+            FormResults.SessionDateTo = B.AddDays(-1);
+            Click(f, "buttonViewResults");
+          })
+          .Then<FormResults>(f =>
+          {
+            Bitmap bmp;
             Click(f, "menuItemCustom");
             pickers = F<Panel>(f, "panelDatesRange").Visible;
-            F<DateTimePicker>(f, "dtDateFrom").Value = B.AddDays(-30);
-            F<DateTimePicker>(f, "dtDateTo").Value = B.AddDays(-1);
             lines["custom"] = Paint(f, out bmp);
             text &= Has(bmp, Color.Red);
-            F<DateTimePicker>(f, "dtDateTo").Value = B.AddDays(10);
+            FormResults.SessionDateTo = B.AddDays(10);
+            Click(f, "menuItemBack");
+          })
+          .Then<FormMain>(f => Click(f, "buttonViewResults"))
+          .Then<FormResults>(f =>
+          {
+            Bitmap bmp;
             lines["custom2"] = Paint(f, out bmp);
             Click(f, "menuItemBack");
           })

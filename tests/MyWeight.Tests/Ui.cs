@@ -73,11 +73,42 @@ namespace MyWeight.Tests
       return this;
     }
 
+    private static System.Collections.Concurrent.BlockingCollection<Action> _UiQueue;
+
+    /// <summary>
+    /// Every form of every test lives on one thread, as in the program: Mono's Windows Forms
+    /// does not take forms from the changing threads the test runner uses.
+    /// </summary>
+    private static void OnUiThread(Action act)
+    {
+      lock (typeof(Script))
+        if (_UiQueue == null)
+        {
+          _UiQueue = new System.Collections.Concurrent.BlockingCollection<Action>();
+          System.Threading.Thread t = new System.Threading.Thread(() => { foreach (Action a in _UiQueue.GetConsumingEnumerable()) a(); });
+          t.IsBackground = true;
+          t.SetApartmentState(System.Threading.ApartmentState.STA);
+          t.Start();
+        }
+      Exception error = null;
+      using (System.Threading.ManualResetEventSlim done = new System.Threading.ManualResetEventSlim())
+      {
+        _UiQueue.Add(() => { try { act(); } catch (Exception ex) { error = ex; } finally { done.Set(); } });
+        done.Wait();
+      }
+      if (error != null) throw new Exception(error.Message, error);
+    }
+
     public void Run(Action start, int seconds = 30)
+    {
+      OnUiThread(() => RunHere(start, seconds));
+    }
+
+    private void RunHere(Action start, int seconds)
     {
       Timer timer = new Timer();
       timer.Interval = 50;
-      timer.Tick += Tick;
+      timer.Tick += delegate { Tick(); };
       _Deadline = DateTime.Now.AddSeconds(seconds);
       timer.Start();
       try { start(); }
@@ -86,7 +117,7 @@ namespace MyWeight.Tests
       Assert.True(_Steps.Count == 0, _Steps.Count + " steps not reached; boxes: " + string.Join(" | ", Boxes));
     }
 
-    private void Tick(object sender, EventArgs e)
+    private void Tick()
     {
       Form top = Top;
       if (DateTime.Now > _Deadline || _Error != null)
