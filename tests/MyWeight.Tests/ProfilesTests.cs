@@ -35,11 +35,18 @@ namespace MyWeight.Tests
         new Script().Then<FormProfile>(f => Click(f, "menuItemCancel")).Run(Start);
         Assert.False(File.Exists("prof01.mwd"));
 
-        // profiles but none chosen: the list opens, and its Cancel warns before closing
+        // profiles but none chosen: the list opens, and its Cancel warns before closing, also
+        // once the last profile is deleted
         Profile("prof01.mwd", "Anna", EUnits.Metric, 170, new DateTime(1980, 1, 1), true);
-        Script s = new Script().Then<FormProfiles>(f => Click(f, "menuItemCancel")).Box("Cancel");
+        Script s = new Script()
+          .Then<FormProfiles>(f => Click(f, "menuItemCancel")).Box("OK")
+          .Then<FormProfiles>(f => { Set(f, "comboBoxProfiles", "Anna"); Click(f, "buttonDelete"); })
+          .Then<FormProfile>(f => Click(f, "menuItemSave")).Box("OK")
+          .Then<FormProfiles>(f => Click(f, "menuItemCancel")).Box("Cancel");
         s.Run(Start);
-        Assert.Equal("Warning: " + Properties.Resources.FormProfilesNoProfChosen, s.Boxes[0]);
+        Assert.Equal(new[] { "Warning: " + Properties.Resources.FormProfilesNoProfChosen, "Warning: " + Properties.Resources.FormProfileDeleteWarning,
+          "Warning: " + Properties.Resources.FormProfilesNoProfDef }, s.Boxes);
+        Assert.False(File.Exists("prof01.mwd"));
       }
     }
 
