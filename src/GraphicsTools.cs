@@ -338,12 +338,12 @@ namespace MyWeight
 
     //#################################################################################
     /// <summary>
-    /// Creates a Font object that represents a font rotated along its baseline.
+    /// Creates the Font for text rotated along its baseline; DoDrawRotatedString turns it.
     /// </summary>
     /// <param name="faceName">The name of the font face to use.</param>
     /// <param name="fontHeight">The height of the font.</param>
     /// <param name="angle">The rotation angle of the text, 0 to 360 degrees.</param>
-    /// <returns>Returns a rotated Font.</returns>
+    /// <returns>Returns the Font; the angle is applied when the text is drawn.</returns>
     private Font CreateRotatedFont(string faceName, int fontHeight, float angle)
     {
       // Set text props in LOGFONT struct
