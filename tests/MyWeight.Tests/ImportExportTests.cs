@@ -10,11 +10,6 @@ namespace MyWeight.Tests
   {
     private static readonly DateTime D = new DateTime(2026, 10, 1);
 
-    private static string[] Records(string file = "prof01.mwd")
-    {
-      return File.ReadAllLines(file).Skip(1).ToArray();
-    }
-
     /// <summary>Imports a file from the main screen's menu, noting the message shown.</summary>
     private static Script Import(string path, bool clear = false, bool overwrite = false)
     {

@@ -11,11 +11,6 @@ namespace MyWeight.Tests
   {
     private static readonly DateTime Today = DateTime.Now.Date;
 
-    private static string[] RecordLines()
-    {
-      return File.ReadAllLines("prof01.mwd").Skip(1).ToArray();
-    }
-
     private static string Row(DateTime d, string height, string weight, string info = "")
     {
       return d.ToString("yyyy-MM-dd") + ";" + height + ";" + weight + ";M;\"" + info + "\"";
@@ -47,7 +42,7 @@ namespace MyWeight.Tests
         s.Run(Start);
         Assert.Equal("Last weight: 71.5 kg", weight);
         Assert.Equal(new[] { false, true }, newEnabled);
-        Assert.Equal(new[] { Row(Today.AddDays(-2), "170.0", "70.00"), Row(Today.AddDays(-1), "171.0", "70.70"), Row(Today, "170.0", "71.50", "a$separator$\"\"b\"\"") }, RecordLines());
+        Assert.Equal(new[] { Row(Today.AddDays(-2), "170.0", "70.00"), Row(Today.AddDays(-1), "171.0", "70.70"), Row(Today, "170.0", "71.50", "a$separator$\"\"b\"\"") }, Records());
       }
     }
 
@@ -64,7 +59,7 @@ namespace MyWeight.Tests
           Set(f, "tbWeight", "69.5");
           Click(f, "buttonSaveClose");
         }).Run(Start);
-        Assert.Equal(Row(Today, "170.0", "69.50"), RecordLines()[1]);
+        Assert.Equal(Row(Today, "170.0", "69.50"), Records()[1]);
 
         // today has a record now: the main screen opens at once
         new Script().Then<FormMain>(f => Click(f, "menuItemExit")).Run(Start);
@@ -73,7 +68,7 @@ namespace MyWeight.Tests
         new Script()
           .Then<FormSingleValue>(f => { Set(f, "tbWeight", "69.8"); Click(f, "menuItemSave"); })
           .Then<FormMain>(f => Click(f, "menuItemExit")).Run(Start);
-        Assert.Equal(Row(Today, "170.0", "69.80"), RecordLines()[1]);
+        Assert.Equal(Row(Today, "170.0", "69.80"), Records()[1]);
       }
     }
 
@@ -102,7 +97,7 @@ namespace MyWeight.Tests
           "Error: The height must be within 1cm - 300cm!",
           "Error: " + Properties.Resources.FormSingleValueValidMsg05,
           "Warning: " + Properties.Resources.FormSingleValueValidMsg06 }, s.Boxes);
-        Assert.Single(RecordLines());
+        Assert.Single(Records());
       }
     }
 

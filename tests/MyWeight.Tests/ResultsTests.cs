@@ -81,7 +81,7 @@ namespace MyWeight.Tests
           .Then<FormResults>(f => Click(f, "menuItemBack"))
           .Then<FormMain>(f => Click(f, "menuItemExit"));
         s.Run(Start);
-        Assert.Equal(new[] { "2026-11-02;170.0;72.00;M;\"n2\"" }, File.ReadAllLines("prof01.mwd").Skip(1));
+        Assert.Equal(new[] { "2026-11-02;170.0;72.00;M;\"n2\"" }, Records());
       }
     }
   }

@@ -175,6 +175,12 @@ namespace MyWeight.Tests
       df.WriteFile();
     }
 
+    /// <summary>The record lines of a profile file, below its header.</summary>
+    public static string[] Records(string file = "prof01.mwd")
+    {
+      return File.ReadAllLines(file).Skip(1).ToArray();
+    }
+
     public static WeightRecordItem Rec(int daysAgo, float weight, float height = 170, EUnits units = EUnits.Metric, string info = "")
     {
       return new WeightRecordItem(DateTime.Now.Date.AddDays(-daysAgo), height, weight, units, info);
