@@ -169,6 +169,8 @@ namespace MyWeight
             // 
             resources.ApplyResources(this.label6, "label6");
             this.label6.Name = "label6";
+            this.label6.MouseDown += new System.Windows.Forms.MouseEventHandler(this.panelButAdd_MouseDown);
+            this.label6.MouseUp += new System.Windows.Forms.MouseEventHandler(this.panelButAdd_MouseUp);
             // 
             // panelSub
             // 
@@ -190,6 +192,8 @@ namespace MyWeight
             // 
             resources.ApplyResources(this.label1, "label1");
             this.label1.Name = "label1";
+            this.label1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.panelButSub_MouseDown);
+            this.label1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.panelButSub_MouseUp);
             // 
             // label5
             // 

@@ -115,21 +115,11 @@ namespace MyWeight.Tests
           {
             Check(f, "rbImperial");
             seen[0] = F<TextBox>(f, "tbWeight").Text + " " + F<Label>(f, "labelWeightUnit").Text + " " + F<TextBox>(f, "tbHeight").Text + " " + F<Label>(f, "labelHeightUnit").Text;
-            Call(f, "panelButAdd_MouseDown", f, null);
-            Pump(700);
-            Call(f, "panelButAdd_MouseUp", f, null);
-            seen[1] = F<TextBox>(f, "tbWeight").Text;
-            Call(f, "panelButSub_MouseDown", f, null);
-            Pump(300);
-            Call(f, "panelButSub_MouseUp", f, null);
-            seen[2] = F<TextBox>(f, "tbWeight").Text;
-            Set(f, "tbWeight", "661.3");
-            Call(f, "panelButAdd_MouseDown", f, null);
-            Pump(300);
-            Call(f, "panelButAdd_MouseUp", f, null);
-            seen[3] = F<TextBox>(f, "tbWeight").Text;
-            Click(f, "menuItemCancel");
-          })
+            Mouse(f, "panelButAdd", true);
+          }).Wait(700)
+          .Then<FormSingleValue>(f => { Mouse(f, "panelButAdd", false); seen[1] = F<TextBox>(f, "tbWeight").Text; Mouse(f, "panelButSub", true); }).Wait(300)
+          .Then<FormSingleValue>(f => { Mouse(f, "panelButSub", false); seen[2] = F<TextBox>(f, "tbWeight").Text; Set(f, "tbWeight", "661.3"); Mouse(f, "panelButAdd", true); }).Wait(300)
+          .Then<FormSingleValue>(f => { Mouse(f, "panelButAdd", false); seen[3] = F<TextBox>(f, "tbWeight").Text; Click(f, "menuItemCancel"); })
           .Then<FormMain>(f => Click(f, "menuItemExit"));
         s.Run(Start);
         Assert.Equal("154.3 lb 66.9 in", seen[0]);

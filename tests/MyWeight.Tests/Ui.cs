@@ -46,7 +46,10 @@ namespace MyWeight.Tests
     private Exception _Error;
     private DateTime _Deadline;
     private bool _Pending;
-    private static bool _Holding;
+    private DateTime _NotBefore;
+    /// <summary>Forms met so far: one that has left Application.OpenForms but keeps its window is a
+    /// closed dialog whose modal loop has not ended yet.</summary>
+    private readonly HashSet<Form> _Met = new HashSet<Form>();
     /// <summary>Captions and texts of the message boxes met, in order.</summary>
     public readonly List<string> Boxes = new List<string>();
 
@@ -70,6 +73,13 @@ namespace MyWeight.Tests
         Button b = f.Controls.OfType<Button>().First(c => c.Text.Replace("&", "") == button);
         b.PerformClick();
       }));
+      return this;
+    }
+
+    /// <summary>Lets the program run for a while before the next step, as while a panel is held.</summary>
+    public Script Wait(int ms)
+    {
+      _Steps.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => true, f => _NotBefore = DateTime.Now.AddMilliseconds(ms)));
       return this;
     }
 
@@ -127,8 +137,12 @@ namespace MyWeight.Tests
         if (top != null) top.Close();
         return;
       }
+      // A step waits for the modal loop of a closed dialog to end: Mono ends the program's loop
+      // only when its main form is closed from that loop, not from a dialog's loop beneath it.
+      _Met.UnionWith(Application.OpenForms.Cast<Form>());
+      if (_Met.Any(f => f.IsHandleCreated && !Application.OpenForms.Cast<Form>().Contains(f))) return;
       if (top == null || _Steps.Count == 0 || !_Steps.Peek().Key(top)) return;
-      if (_Pending || _Holding) return;
+      if (_Pending || DateTime.Now < _NotBefore) return;
       // Posted, not run here: Mono fires no timer tick while its handler runs, so a step that
       // opens a dialog must leave the handler first.
       Action<Form> act = _Steps.Dequeue().Value;
@@ -141,13 +155,16 @@ namespace MyWeight.Tests
       });
     }
 
-    /// <summary>Lets the program run for a while inside a step, as while a panel is held.</summary>
-    public static void Pump(int ms)
+    /// <summary>
+    /// Presses (down) or releases the left mouse button on what lies under the middle of a
+    /// control, as the mouse does: the message goes to the child control there, if any.
+    /// </summary>
+    public static void Mouse(object form, string name, bool down)
     {
-      _Holding = true;
-      DateTime end = DateTime.Now.AddMilliseconds(ms);
-      while (DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(5); }
-      _Holding = false;
+      Control c = F<Control>(form, name);
+      c = c.GetChildAtPoint(new System.Drawing.Point(c.Width / 2, c.Height / 2)) ?? c;
+      object[] m = { Message.Create(c.Handle, down ? 0x201 : 0x202, (IntPtr)(down ? 1 : 0), IntPtr.Zero) };
+      typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, m);
     }
 
     /// <summary>Calls a private method of a form, such as an event handler.</summary>
