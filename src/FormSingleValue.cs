@@ -476,8 +476,9 @@ namespace MyWeight
                     }
 
                     // LastRecord is never null here because a record was just added or updated;
-                    // the profile height follows it.
+                    // the profile height and units follow it.
                     _DataFile.Profile.Height = _DataFile.LastRecord.Height;
+                    _DataFile.Profile.Units = _DataFile.LastRecord.Units;
                     _DataFile.WriteFile();
                     break;
 
@@ -503,6 +504,7 @@ namespace MyWeight
                     _DataFile.UpdateRecordByDate(precDate, _WeightRecord);
 
                     _DataFile.Profile.Height = _DataFile.LastRecord.Height;
+                    _DataFile.Profile.Units = _DataFile.LastRecord.Units;
                     _DataFile.WriteFile();
                     break;
 

@@ -129,5 +129,31 @@ namespace MyWeight.Tests
         Assert.Equal("661.4", seen[3]);
       }
     }
+
+    [Fact]
+    public void AWeightAddedInTheOtherUnitsGivesTheProfileItsUnits()
+    {
+      using (new DataFolder())
+      {
+        Profile("prof01.mwd", "Anna", EUnits.Metric, 168.5f, new DateTime(1980, 1, 1), true, Rec(1, 63, 168.5f));
+        Ini("prof01.mwd");
+        string row = null, height = null;
+        new Script()
+          .Then<FormMain>(f => Click(f, "buttonAddWeight"))
+          .Then<FormSingleValue>(f => { Check(f, "rbImperial"); Set(f, "tbWeight", "139.1"); Set(f, "tbHeight", "66.3"); Click(f, "menuItemSave"); })
+          .Then<FormMain>(f => Click(f, "menuItemBMITable"))
+          .Then<FormBMITable>(f =>
+          {
+            ListViewItem i = F<ListView>(f, "lvBMI").Items.Cast<ListViewItem>().Single(x => x.SubItems[1].Text.StartsWith("* "));
+            row = i.Text + " " + i.SubItems[1].Text;
+            Click(f, "menuItemExit");
+          })
+          .Then<FormMain>(f => Click(f, "buttonAddWeight"))
+          .Then<FormSingleValue>(f => { height = F<TextBox>(f, "tbHeight").Text + " " + F<Label>(f, "labelHeightUnit").Text; Click(f, "menuItemCancel"); })
+          .Then<FormMain>(f => Click(f, "menuItemExit")).Run(Start);
+        Assert.Equal("22.2 * 139.1", row);
+        Assert.Equal("66.3 in", height);
+      }
+    }
   }
 }

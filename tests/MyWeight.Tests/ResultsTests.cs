@@ -68,7 +68,7 @@ namespace MyWeight.Tests
     }
 
     [Fact]
-    public void EditingARecordOntoTheDateOfAnotherKeepsTheEditedOne()
+    public void EditingARecordOntoTheDateOfAnotherKeepsTheEditedOneAndItsUnits()
     {
       using (new DataFolder())
       {
@@ -77,11 +77,11 @@ namespace MyWeight.Tests
         Script s = new Script()
           .Then<FormMain>(f => Click(f, "buttonViewResults"))
           .Then<FormResults>(f => { F<TabControl>(f, "tabControl").SelectedIndex = 1; F<ListView>(f, "listViewStandardResults").Items[0].Selected = true; Click(f, "menuItemEdit"); })
-          .Then<FormSingleValue>(f => { F<DateTimePicker>(f, "dtDate").Value = Mon; Click(f, "menuItemSave"); }).Box()
+          .Then<FormSingleValue>(f => { F<DateTimePicker>(f, "dtDate").Value = Mon; Check(f, "rbImperial"); Click(f, "menuItemSave"); }).Box()
           .Then<FormResults>(f => Click(f, "menuItemBack"))
           .Then<FormMain>(f => Click(f, "menuItemExit"));
         s.Run(Start);
-        Assert.Equal(new[] { "2026-11-02;170.0;72.00;M;\"n2\"" }, Records());
+        Assert.Equal(new[] { "ver2.0;Anna;I;66.9;1980-01-01;F", "2026-11-02;66.9;158.70;I;\"n2\"" }, File.ReadAllLines("prof01.mwd"));
       }
     }
   }
