@@ -163,8 +163,7 @@ namespace MyWeight.Tests
     {
       Control c = F<Control>(form, name);
       c = c.GetChildAtPoint(new System.Drawing.Point(c.Width / 2, c.Height / 2)) ?? c;
-      object[] m = { Message.Create(c.Handle, down ? 0x201 : 0x202, (IntPtr)(down ? 1 : 0), IntPtr.Zero) };
-      typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, m);
+      Call(c, "WndProc", Message.Create(c.Handle, down ? 0x201 : 0x202, (IntPtr)(down ? 1 : 0), IntPtr.Zero));
     }
 
     /// <summary>Calls a private method of a form, such as an event handler.</summary>
