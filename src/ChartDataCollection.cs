@@ -246,11 +246,11 @@ namespace MyWeight
 				}
 
 			// calculation of range
-			if ( minRange > maxV ) maxV = minRange;
+			if ( minRange > maxV ) maxV = maxRangeRange;
 			else if ( maxRangeRange > maxV ) maxV = maxRangeRange;
 			// The span is widened at both ends so the expected-weight band shows together with the
 			// recorded weights.
-			if ( maxRangeRange < minV ) minV = maxRangeRange;
+			if ( maxRangeRange < minV ) minV = minRange;
 			else if ( minRange < minV ) minV = minRange;
 
 			// pretty view
@@ -360,7 +360,7 @@ namespace MyWeight
 			// each X appears once.
 			for ( int i = cpl.Count-1; i >= 0; i-- )
 				{
-				if ( cpl[i].X == lastX ) cpl.RemoveAt(i + 1);
+				if ( cpl[i].X == lastX ) cpl.RemoveAt(i);
 				else lastX = cpl[i].X;
 				}
 
@@ -396,7 +396,7 @@ namespace MyWeight
 			lastX = -1;
 			for ( int i = cpArrayList.Count - 1; i >= 0; i-- )
 				{
-				if ( cpArrayList[i][0].X == lastX ) cpArrayList.RemoveAt(i + 1);
+				if ( cpArrayList[i][0].X == lastX ) cpArrayList.RemoveAt(i);
 				else lastX = cpArrayList[i][0].X;
 				}
 

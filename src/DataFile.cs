@@ -129,7 +129,9 @@ namespace MyWeight
                     while ((s = sr.ReadLine()) != null)
                     {
                         wr = new WeightRecordItem();
-                        wr.FromString(s);
+                        // A line that does not parse is skipped, so the records after it are kept.
+                        try { wr.FromString(s); }
+                        catch (Exception) { continue; }
                         // Records dated after today are dropped on read, and so are lost at the
                         // next write.
                         if (wr.Date <= DateTime.Now.Date) _Records.Add(wr);
@@ -152,18 +154,21 @@ namespace MyWeight
             StreamWriter sw = null;
             try
             {
-                // File.CreateText truncates any existing file. Errors are swallowed, and the
-                // caller gets no signal.
+                // The file is written to a temporary one that replaces it only once whole, so a
+                // failed write leaves the old file as it was. Errors are passed on to the caller.
                 RemoveDuplicates();
-                sw = File.CreateText(Settings.ApplicationPath + _FileName);
+                sw = File.CreateText(Settings.ApplicationPath + _FileName + ".tmp");
                 sw.WriteLine(_Profile.ToString());
                 foreach (WeightRecordItem ri in _Records)
                     sw.WriteLine(ri.ToString());
                 sw.Close();
+                File.Delete(Settings.ApplicationPath + _FileName);
+                File.Move(Settings.ApplicationPath + _FileName + ".tmp", Settings.ApplicationPath + _FileName);
             }
             catch (Exception)
             {
                 if (sw != null) sw.Close();
+                throw;
             }
         }
         //--------------------------------------------------------------------

@@ -40,8 +40,8 @@ namespace MyWeight
         {
             // The Graphics object is only needed to read the DPI, so it is disposed straight away.
             Graphics g = CreateGraphics();
-            _ScaleFactor.Height = g.DpiX / 96;
-            _ScaleFactor.Width = g.DpiY / 96;
+            _ScaleFactor.Height = g.DpiY / 96;
+            _ScaleFactor.Width = g.DpiX / 96;
             g.Dispose();
 
             // The container must exist before the InputPanel is built. The panel is registered in
@@ -263,7 +263,7 @@ namespace MyWeight
                     string attrName = de.Entry.Key.ToString().Substring(p + 1);
                     // Keys starting with ">>" are designer bookkeeping entries, not display text.
                     if (controlName.Length > 0 && attrName.Length > 0)
-                        if(controlName.Substring(0, 2) != ">>")
+                        if(controlName.IndexOf(">>") != 0)
                         {
                             LocalizationData lof = new LocalizationData();
                             lof.FormName = baseName;

@@ -138,7 +138,8 @@ namespace MyWeight
             df.Profile.Height = df.LastRecord.Height;
             df.Profile.Units = df.LastRecord.Units;
           }
-          df.WriteFile();
+          try { df.WriteFile(); }
+          catch (Exception) { MessageBox.Show(MyWeight.Properties.Resources.FormDataExportImportFileAccess, MyWeight.Properties.Resources.GeneralErrorCaption); return; }
         }
         else
         {

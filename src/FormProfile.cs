@@ -449,7 +449,8 @@ namespace MyWeight
                 DataFile file = new DataFile(_ProfileRecord.FileName);
                 // Writing the file at once reserves the file name on disk for this profile.
                 file.Profile.SetValues(_ProfileRecord);
-                file.WriteFile();
+                try { file.WriteFile(); }
+                catch(Exception) { MessageBox.Show(Resources.FormDataExportImportFileAccess, Resources.GeneralErrorCaption); return; }
             }
             #endregion
 
@@ -477,7 +478,8 @@ namespace MyWeight
                 file.ReadFile();
                 file.Profile.SetValues(_ProfileRecord);
                 // Now we can safely write back to the storage card
-                file.WriteFile();                
+                try { file.WriteFile(); }
+                catch(Exception) { MessageBox.Show(Resources.FormDataExportImportFileAccess, Resources.GeneralErrorCaption); return; }
             }
             #endregion
 

@@ -382,9 +382,8 @@ namespace MyWeight
             double smallest = 0;
             double heaviest = 0;
 
-            // Extremes are seeded only when there are at least two records. With zero or one
-            // record they stay 0 and nothing is marked.
-            if (df.Records.Count > 1)
+            // Extremes are seeded from the first record. With no record they stay 0.
+            if (df.Records.Count > 0)
             {
                 smallest = Math.Round(df.Records[0].WeightInUnits(df.Profile.Units), 1);
                 heaviest = Math.Round(df.Records[0].WeightInUnits(df.Profile.Units), 1);

@@ -479,7 +479,8 @@ namespace MyWeight
                     // the profile height and units follow it.
                     _DataFile.Profile.Height = _DataFile.LastRecord.Height;
                     _DataFile.Profile.Units = _DataFile.LastRecord.Units;
-                    _DataFile.WriteFile();
+                    try { _DataFile.WriteFile(); }
+                    catch (Exception) { MessageBox.Show(Properties.Resources.FormDataExportImportFileAccess, Properties.Resources.GeneralErrorCaption); return false; }
                     break;
 
                 case EMode.EditWeight:
@@ -505,7 +506,8 @@ namespace MyWeight
 
                     _DataFile.Profile.Height = _DataFile.LastRecord.Height;
                     _DataFile.Profile.Units = _DataFile.LastRecord.Units;
-                    _DataFile.WriteFile();
+                    try { _DataFile.WriteFile(); }
+                    catch (Exception) { MessageBox.Show(Properties.Resources.FormDataExportImportFileAccess, Properties.Resources.GeneralErrorCaption); return false; }
                     break;
 
                 case EMode.DeleteWeight:
@@ -520,7 +522,8 @@ namespace MyWeight
                         _DataFile.Profile.Units = _DataFile.LastRecord.Units;
                     }
 
-                    _DataFile.WriteFile();
+                    try { _DataFile.WriteFile(); }
+                    catch (Exception) { MessageBox.Show(Properties.Resources.FormDataExportImportFileAccess, Properties.Resources.GeneralErrorCaption); return false; }
                     break;
             }
 

@@ -27,7 +27,7 @@ namespace MyWeight
 
     #region variables
     private Pen _P = new Pen(Color.Black);
-    private Brush _B = new SolidBrush(Color.Black);
+    private SolidBrush _B = new SolidBrush(Color.Black);
 
     private EOrientation _Orientation = EOrientation.Normal;
     private Graphics _G = null;
@@ -86,7 +86,7 @@ namespace MyWeight
       if (list.Count > 1)
       {
         _P.Color = color;
-        _B = new SolidBrush(color);
+        _B.Color = color;
 
         DoDrawPixel(_B, list[0].X, list[0].Y);
         for (int i = 1; i < list.Count; i++)
@@ -106,7 +106,7 @@ namespace MyWeight
       if (list.Count > 1)
       {
         _P.Color = color;
-        _B = new SolidBrush(color);
+        _B.Color = color;
 
         for (int i = 1; i < list.Count; i++)
         {
@@ -123,7 +123,7 @@ namespace MyWeight
     //#################################################################################
     public void DrawText(string text, Color color, int x, int y, float angle)
     {
-      _B = new SolidBrush(color);
+      _B.Color = color;
       
       DoDrawString(_B, text, x, y, angle, true);
     }
@@ -132,7 +132,7 @@ namespace MyWeight
     public void DrawAxeX(float stepXvalue, string[] values) 
     {
       _P.Color = Color.Red;
-      _B = new SolidBrush(Color.Red);
+      _B.Color = Color.Red;
 
       int labelHeight = (_Orientation == EOrientation.Normal) ? -7 : -7;
 
@@ -155,7 +155,7 @@ namespace MyWeight
     public void DrawAxeY(float stepYvalue, string[] values)
     {
       _P.Color = Color.Red;
-      _B = new SolidBrush(Color.Red);
+      _B.Color = Color.Red;
 
       int labelHeight = (_Orientation == EOrientation.Normal) ? 7 : 7;
 
@@ -256,7 +256,7 @@ namespace MyWeight
         int newX = x;
         if (newX + boundingRect.MinX < 0)
         {
-          newX = (int)boundingRect.MaxX;
+          newX = ((int)boundingRect.MinX) * -1;
           isOutOfBounds = true;
         }
         if (newX + boundingRect.MaxX >= Width)
@@ -283,6 +283,7 @@ namespace MyWeight
         //---------
         if (!isOutOfBounds || autoAdjust)
           DoDrawRotatedString(text, f, b, newX, newY, angle);
+        f.Dispose();
         return;
       }
       else
@@ -333,6 +334,7 @@ namespace MyWeight
         //---------
         if (!isOutOfBounds || autoAdjust)
           DoDrawRotatedString(text, f, b, newX, newY, angle);
+        f.Dispose();
       }
     }
 

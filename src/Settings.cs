@@ -172,12 +172,17 @@ namespace MyWeight
             // empty value is returned as is.
             if (appPath[appPath.Length - 1] != '\\') appPath += "\\";
           }
+          path.Close();
           return appPath;
         }
         else
         {
           path = Registry.LocalMachine.CreateSubKey(regKey);
-          if (path != null) path.SetValue(regValueName, regDefault);
+          if (path != null)
+          {
+            path.SetValue(regValueName, regDefault);
+            path.Close();
+          }
           return (string)regDefault;
         }
       }

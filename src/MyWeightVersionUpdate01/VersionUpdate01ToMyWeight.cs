@@ -116,8 +116,8 @@ namespace MyWeightVersionUpdate01
             StreamReader sr = null;
             try
             {
-                // A missing file gives an empty list. A failing line ends reading, and the records
-                // read so far are returned unsorted and not deduplicated.
+                // A missing file gives an empty list. A line that fails to parse is skipped, so the
+                // records after it are still read.
                 listWeightRecord = new List<WeightRecordItem>();
 
                 string line = "";
@@ -127,7 +127,8 @@ namespace MyWeightVersionUpdate01
                     while ((line = sr.ReadLine()) != null)
                     {
                         wr = new WeightRecordItem();
-                        wr.FromString(line);
+                        try { wr.FromString(line); }
+                        catch (Exception) { continue; }
 
                         // Records dated after today are dropped.
                         if (wr.Date <= DateTime.Now.Date) listWeightRecord.Add(wr);

@@ -100,6 +100,35 @@ namespace MyWeight.Tests
       }
     }
 
+    [Fact]
+    public void ChartShowsTheWholeExpectedBandWhenEveryWeightLiesBelowOrAboveIt()
+    {
+      // the band of 170 cm reaches from about 53 to 72 kg
+      foreach (float weight in new[] { 45f, 110f })
+        using (new DataFolder())
+        {
+          Profile("prof01.mwd", "Anna", EUnits.Metric, 170, new DateTime(1980, 1, 1), true,
+            new WeightRecordItem(B, 170, weight, EUnits.Metric, ""), new WeightRecordItem(B.AddDays(5), 170, weight + 1, EUnits.Metric, ""));
+          Ini("prof01.mwd");
+          List<int> green = new List<int>();
+          int height = 0;
+          new Script()
+            .Then<FormMain>(f => Click(f, "buttonViewResults"))
+            .Then<FormResults>(f =>
+            {
+              Bitmap bmp;
+              Paint(f, out bmp);
+              height = bmp.Height;
+              for (int y = 0; y < bmp.Height; y++)
+                if (bmp.GetPixel(bmp.Width / 2, y).ToArgb() == Color.LightGreen.ToArgb()) green.Add(y);
+              Click(f, "menuItemBack");
+            })
+            .Then<FormMain>(f => Click(f, "menuItemExit")).Run(Start);
+          // the band's edges lie inside the chart, with the scale's margin beyond them
+          Assert.True(green.Count > 0 && green[0] > 2 && green[green.Count - 1] < height - 3, weight + ": " + (green.Count > 0 ? green[0] + "-" + green[green.Count - 1] : "none") + " of " + height);
+        }
+    }
+
     private static Point Left(List<Point> l) { return l.Find(p => p.X == l[0].X); }
     private static Point Right(List<Point> l) { return l.FindLast(p => p.X == l[l.Count - 1].X); }
   }

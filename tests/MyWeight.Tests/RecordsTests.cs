@@ -102,6 +102,67 @@ namespace MyWeight.Tests
     }
 
     [Fact]
+    public void ARecordLineThatDoesNotParseIsSkippedAndTheLaterRecordsAreKept()
+    {
+      using (new DataFolder())
+      {
+        Profile("prof01.mwd", "Anna", EUnits.Metric, 170, new DateTime(1980, 1, 1), true, Rec(5, 70), Rec(3, 71), Rec(2, 72));
+        File.WriteAllLines("prof01.mwd", File.ReadAllLines("prof01.mwd").Take(2).Concat(new[] { Row(Today.AddDays(-4), "", "70.50") }).Concat(File.ReadAllLines("prof01.mwd").Skip(2)));
+        Ini("prof01.mwd");
+        string weight = null;
+        new Script()
+          .Then<FormMain>(f => { weight = F<Label>(f, "labelWeight").Text; Click(f, "buttonAddWeight"); })
+          .Then<FormSingleValue>(f => { Set(f, "tbWeight", "71.5"); Click(f, "menuItemSave"); })
+          .Then<FormMain>(f => Click(f, "menuItemExit")).Run(Start);
+        Assert.Equal("Last weight: 72.0 kg", weight);
+        Assert.Equal(new[] { Row(Today.AddDays(-5), "170.0", "70.00"), Row(Today.AddDays(-3), "170.0", "71.00"), Row(Today.AddDays(-2), "170.0", "72.00"), Row(Today, "170.0", "71.50") }, Records());
+      }
+    }
+
+    [Fact]
+    public void AWeightThatCannotBeWrittenOnAFullDiskKeepsTheFileAndTellsTheUser()
+    {
+      using (DataFolder d = new DataFolder())
+      {
+        // a small file system of the machine's own, nearly full
+        string disk = Path.Combine(d.Path, "disk");
+        Directory.CreateDirectory(disk);
+        Assert.Equal(0, Sh("mount -t tmpfs -o size=64k tmpfs " + disk));
+        try
+        {
+          Environment.CurrentDirectory = disk;
+          Profile("prof01.mwd", "Anna", EUnits.Metric, 170, new DateTime(1980, 1, 1), true, Enumerable.Range(1, 200).Select(i => Rec(i, 70)).ToArray());
+          Ini("prof01.mwd");
+          byte[] before = File.ReadAllBytes("prof01.mwd");
+          Assert.NotEqual(0, Sh("dd if=/dev/zero of=fill bs=4096"));
+          Assert.Equal(0, Sh("truncate -s -4096 fill"));
+          Script s = new Script()
+            .Then<FormMain>(f => Click(f, "buttonAddWeight"))
+            .Then<FormSingleValue>(f => { Set(f, "tbWeight", "71.5"); Click(f, "menuItemSave"); }).Box()
+            .Then<FormSingleValue>(f => Click(f, "menuItemCancel"))
+            .Then<FormMain>(f => Click(f, "menuItemExit"));
+          s.Run(Start);
+          Assert.Equal("Error: " + Properties.Resources.FormDataExportImportFileAccess, s.Boxes.Single());
+          Assert.Equal(before, File.ReadAllBytes("prof01.mwd"));
+        }
+        finally
+        {
+          Environment.CurrentDirectory = d.Path;
+          Sh("umount " + disk);
+        }
+      }
+    }
+
+    private static int Sh(string command)
+    {
+      using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/bin/sh", "-c \"" + command + " 2>/dev/null\"") { UseShellExecute = false }))
+      {
+        p.WaitForExit();
+        return p.ExitCode;
+      }
+    }
+
+    [Fact]
     public void UnitsSwitchConvertsTheBoxesAndHeldPanelsStepTheWeight()
     {
       using (new DataFolder())

@@ -16,7 +16,8 @@ namespace MyWeight.Tests
         File.WriteAllLines("MyWeight.ini", new[] { "[Settings]", "LastProfile=Bob", "[Profile01]", "FileName=anna.csv", "Name=Anna", "Height=1.70",
           "[Profile02]", "FileName=bob.csv", "Name=Bob", "Height=1.80" });
         File.WriteAllLines("anna.csv", new[] { "2008-03-01,\"1.70\",\"60.5\",\"first\"" });
-        File.WriteAllLines("bob.csv", new[] { "2008-03-02,\"1.80\",\"80.5\",\"say \"\"hi\"\"\"", "2008-03-01,\"1.79\",\"81\",\"\"" });
+        // a line that does not parse does not end the reading
+        File.WriteAllLines("bob.csv", new[] { "2008-03-02,\"1.80\",\"80.5\",\"say \"\"hi\"\"\"", "2008-03-03,,\"82\",\"\"", "2008-03-01,\"1.79\",\"81\",\"\"" });
         string welcome = null;
         Script s = new Script().Box()
           .Then<FormSingleValue>(f => Click(f, "menuItemCancel"))
