@@ -246,12 +246,10 @@ namespace MyWeight
 				}
 
 			// calculation of range
-			if ( minRange > maxV ) maxV = maxRangeRange;
-			else if ( maxRangeRange > maxV ) maxV = maxRangeRange;
+			if ( maxRangeRange > maxV ) maxV = maxRangeRange;
 			// The span is widened at both ends so the expected-weight band shows together with the
 			// recorded weights.
-			if ( maxRangeRange < minV ) minV = minRange;
-			else if ( minRange < minV ) minV = minRange;
+			if ( minRange < minV ) minV = minRange;
 
 			// pretty view
 			maxV = (int) maxV + 2;

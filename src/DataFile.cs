@@ -152,18 +152,19 @@ namespace MyWeight
         public void WriteFile()
         {
             StreamWriter sw = null;
+            string path = Settings.ApplicationPath + _FileName;
             try
             {
                 // The file is written to a temporary one that replaces it only once whole, so a
                 // failed write leaves the old file as it was. Errors are passed on to the caller.
                 RemoveDuplicates();
-                sw = File.CreateText(Settings.ApplicationPath + _FileName + ".tmp");
+                sw = File.CreateText(path + ".tmp");
                 sw.WriteLine(_Profile.ToString());
                 foreach (WeightRecordItem ri in _Records)
                     sw.WriteLine(ri.ToString());
                 sw.Close();
-                File.Delete(Settings.ApplicationPath + _FileName);
-                File.Move(Settings.ApplicationPath + _FileName + ".tmp", Settings.ApplicationPath + _FileName);
+                File.Delete(path);
+                File.Move(path + ".tmp", path);
             }
             catch (Exception)
             {

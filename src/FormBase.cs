@@ -108,6 +108,19 @@ namespace MyWeight
             childForm.Dispose();
         }
         //===================================================================================
+        protected bool WriteDataFile(DataFile df)
+        {
+            // A profile file that cannot be written is reported, and the caller keeps its form
+            // open; the file on disk stays as it was.
+            try { df.WriteFile(); }
+            catch (Exception)
+            {
+                MessageBox.Show(Properties.Resources.FormDataExportImportFileAccess, Properties.Resources.GeneralErrorCaption);
+                return false;
+            }
+            return true;
+        }
+        //===================================================================================
         protected void SIPEnabled(Panel p)
         {
             // Shrinks the panel to the area left visible by the input panel, then scrolls so the

@@ -138,8 +138,8 @@ namespace MyWeight
             df.Profile.Height = df.LastRecord.Height;
             df.Profile.Units = df.LastRecord.Units;
           }
-          try { df.WriteFile(); }
-          catch (Exception) { MessageBox.Show(MyWeight.Properties.Resources.FormDataExportImportFileAccess, MyWeight.Properties.Resources.GeneralErrorCaption); return; }
+          if (!WriteDataFile(df))
+            return;
         }
         else
         {

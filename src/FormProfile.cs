@@ -449,8 +449,8 @@ namespace MyWeight
                 DataFile file = new DataFile(_ProfileRecord.FileName);
                 // Writing the file at once reserves the file name on disk for this profile.
                 file.Profile.SetValues(_ProfileRecord);
-                try { file.WriteFile(); }
-                catch(Exception) { MessageBox.Show(Resources.FormDataExportImportFileAccess, Resources.GeneralErrorCaption); return; }
+                if(!WriteDataFile(file))
+                    return;
             }
             #endregion
 
@@ -478,8 +478,8 @@ namespace MyWeight
                 file.ReadFile();
                 file.Profile.SetValues(_ProfileRecord);
                 // Now we can safely write back to the storage card
-                try { file.WriteFile(); }
-                catch(Exception) { MessageBox.Show(Resources.FormDataExportImportFileAccess, Resources.GeneralErrorCaption); return; }
+                if(!WriteDataFile(file))
+                    return;
             }
             #endregion
 

@@ -479,8 +479,7 @@ namespace MyWeight
                     // the profile height and units follow it.
                     _DataFile.Profile.Height = _DataFile.LastRecord.Height;
                     _DataFile.Profile.Units = _DataFile.LastRecord.Units;
-                    try { _DataFile.WriteFile(); }
-                    catch (Exception) { MessageBox.Show(Properties.Resources.FormDataExportImportFileAccess, Properties.Resources.GeneralErrorCaption); return false; }
+                    if (!WriteDataFile(_DataFile)) return false;
                     break;
 
                 case EMode.EditWeight:
@@ -506,8 +505,7 @@ namespace MyWeight
 
                     _DataFile.Profile.Height = _DataFile.LastRecord.Height;
                     _DataFile.Profile.Units = _DataFile.LastRecord.Units;
-                    try { _DataFile.WriteFile(); }
-                    catch (Exception) { MessageBox.Show(Properties.Resources.FormDataExportImportFileAccess, Properties.Resources.GeneralErrorCaption); return false; }
+                    if (!WriteDataFile(_DataFile)) return false;
                     break;
 
                 case EMode.DeleteWeight:
@@ -522,8 +520,7 @@ namespace MyWeight
                         _DataFile.Profile.Units = _DataFile.LastRecord.Units;
                     }
 
-                    try { _DataFile.WriteFile(); }
-                    catch (Exception) { MessageBox.Show(Properties.Resources.FormDataExportImportFileAccess, Properties.Resources.GeneralErrorCaption); return false; }
+                    if (!WriteDataFile(_DataFile)) return false;
                     break;
             }
 
