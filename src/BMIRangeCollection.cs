@@ -119,7 +119,7 @@ namespace MyWeight
                         try
                         {
                             bmiAge = new BMIageItem();
-                            bmiAge.Female = line[0] == "2" ? true : false;
+                            bmiAge.Female = line[0] == "2";
                             bmiAge.AgeMonths = float.Parse(Tools.SetCorrectDecimalSeparator(line[1]));
                             bmiAge.P03 = double.Parse(Tools.SetCorrectDecimalSeparator(line[5]));
                             bmiAge.P05 = double.Parse(Tools.SetCorrectDecimalSeparator(line[6]));
@@ -195,8 +195,8 @@ namespace MyWeight
             // 18.5, so the chart can draw a step there.
             for (int index = 0; index < listBMIs.Count - 1; index++)
             {
-                listRange.Add((float)listBMIs[index].RangeMax - 0.1f);
-                listRange.Add((float)listBMIs[index].RangeMax);
+                listRange.Add(listBMIs[index].RangeMax - 0.1f);
+                listRange.Add(listBMIs[index].RangeMax);
             }
 
 
@@ -221,7 +221,7 @@ namespace MyWeight
                 // bound of the band below normal, 18.5 for adults, and it stays 0 when the list is
                 // empty.
                 if (bmiRange.LineColor == colorNormal) break;
-                bmi = (float)bmiRange.RangeMax;
+                bmi = bmiRange.RangeMax;
             }
             return CalculateWeight(height, bmi, units);
         }
@@ -235,7 +235,7 @@ namespace MyWeight
         /// <returns></returns>
         public float ExpectedWeightMax(float height, float ageInMonths, bool female, EUnits units)
         {
-            double bmi = 0;
+            float bmi = 0;
             List<BMIRange> listRange = GetRangeByAge(ageInMonths, female);
             foreach (BMIRange bmiRange in listRange)
             {
@@ -244,7 +244,7 @@ namespace MyWeight
                 bmi = bmiRange.RangeMax - 0.1f;
                 if (bmiRange.LineColor == colorNormal) break;
             }
-            return CalculateWeight(height, (float)bmi, units);
+            return CalculateWeight(height, bmi, units);
         }
 
         /// <summary>

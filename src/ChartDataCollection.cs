@@ -321,12 +321,12 @@ namespace MyWeight
 			for ( int i = 0; i < tempListCDI.Count; i++ )
 				{
 				cpl.Add(new GraphicsTools.CustomPoint((int) (xFactor * i),
-					(int) (((float) tempListCDI[i].Weight - minV) * yFactor)));
+					(int) ((tempListCDI[i].Weight - minV) * yFactor)));
 				GraphicsTools.CustomPoint[] ptsArray = new GraphicsTools.CustomPoint[2];
 				ptsArray[0] = new GraphicsTools.CustomPoint((int) (xFactor * i),
-					(int) (((float) tempListCDI[i].ExpectedWeightMin - minV) * yFactor));
+					(int) ((tempListCDI[i].ExpectedWeightMin - minV) * yFactor));
 				ptsArray[1] = new GraphicsTools.CustomPoint((int) (xFactor * i),
-					(int) (((float) tempListCDI[i].ExpectedWeightMax - minV) * yFactor));
+					(int) ((tempListCDI[i].ExpectedWeightMax - minV) * yFactor));
 				cpArrayList.Add(ptsArray);
 				}
 
@@ -410,7 +410,7 @@ namespace MyWeight
 			// number of y axe parts
 			int yDivisor = range < 10 ? 10 : 20;
 			// partitioning + interpolation
-			float yNumOfParts = (float)range / (float)yDivisor;
+			float yNumOfParts = (float)range / yDivisor;
 			// Ten parts for a range under 10, twenty otherwise. Example: minV 70 and range 20 give
 			// parts of 1.0 and labels 71 to 90, with the first label left blank.
 			string[] yTextValues = new string[yDivisor];

@@ -89,13 +89,13 @@ namespace MyWeight
 				this.menuItemBMITable.Click += new System.EventHandler(this.menuItemBMITable_Click);
 				this.menuItemSettings.Click += new System.EventHandler(this.menuItemSettings_Click);
 
-				((System.Windows.Forms.Menu)this.MainMenuHandle).MenuItems.Add(this.menuItemExit);
-				((System.Windows.Forms.Menu)this.MainMenuHandle).MenuItems.Add(this.menuItemMenu);
-				((System.Windows.Forms.Menu)this.menuItemMenu).MenuItems.Add(this.menuItemImport);
-				((System.Windows.Forms.Menu)this.menuItemMenu).MenuItems.Add(this.menuItemExport);
-				((System.Windows.Forms.Menu)this.menuItemMenu).MenuItems.Add(this.menuItemSep1);
-				((System.Windows.Forms.Menu)this.menuItemMenu).MenuItems.Add(this.menuItemBMITable);
-				((System.Windows.Forms.Menu)this.menuItemMenu).MenuItems.Add(this.menuItemSettings);
+				this.MainMenuHandle.MenuItems.Add(this.menuItemExit);
+				this.MainMenuHandle.MenuItems.Add(this.menuItemMenu);
+				this.menuItemMenu.MenuItems.Add(this.menuItemImport);
+				this.menuItemMenu.MenuItems.Add(this.menuItemExport);
+				this.menuItemMenu.MenuItems.Add(this.menuItemSep1);
+				this.menuItemMenu.MenuItems.Add(this.menuItemBMITable);
+				this.menuItemMenu.MenuItems.Add(this.menuItemSettings);
 			}
 		}
 		#endregion

@@ -127,8 +127,8 @@ namespace MyWeight
                 this.menuItemWeek = new System.Windows.Forms.MenuItem();
                 this.menuItemCustom = new System.Windows.Forms.MenuItem();
 
-                ((System.Windows.Forms.Menu)this.MainMenuHandle).MenuItems.Add(this.menuItemBack);
-                ((System.Windows.Forms.Menu)this.MainMenuHandle).MenuItems.Add(this.menuItemMenu);
+                this.MainMenuHandle.MenuItems.Add(this.menuItemBack);
+                this.MainMenuHandle.MenuItems.Add(this.menuItemMenu);
 
                 this.menuItemBack.Text = MyWeight.Properties.Resources.GeneralMenuBack;
                 this.menuItemBack.Click += new System.EventHandler(this.menuItemBack_Click);
@@ -264,23 +264,23 @@ namespace MyWeight
             columnHeaderDate.TextAlign = System.Windows.Forms.HorizontalAlignment.Left;
             columnHeaderDate.Text = MyWeight.Properties.Resources.FormResultsCHDate;
             columnHeaderHeight = new System.Windows.Forms.ColumnHeader();
-            columnHeaderHeight.Width = (int)(51F);
+            columnHeaderHeight.Width = 51;
             columnHeaderHeight.TextAlign = System.Windows.Forms.HorizontalAlignment.Left;
             columnHeaderHeight.Text = MyWeight.Properties.Resources.FormResultsCHHeight;
             columnHeaderWeight = new System.Windows.Forms.ColumnHeader();
-            columnHeaderWeight.Width = (int)(61F);
+            columnHeaderWeight.Width = 61;
             columnHeaderWeight.TextAlign = System.Windows.Forms.HorizontalAlignment.Left;
             columnHeaderWeight.Text = MyWeight.Properties.Resources.FormResultsCHWeight;
             columnHeaderLastDiff = new System.Windows.Forms.ColumnHeader();
-            columnHeaderLastDiff.Width = (int)(61F);
+            columnHeaderLastDiff.Width = 61;
             columnHeaderLastDiff.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             columnHeaderLastDiff.Text = MyWeight.Properties.Resources.FormResultsCHLastDiff;
             columnHeaderTotDiff = new System.Windows.Forms.ColumnHeader();
-            columnHeaderTotDiff.Width = (int)(81F);
+            columnHeaderTotDiff.Width = 81;
             columnHeaderTotDiff.TextAlign = System.Windows.Forms.HorizontalAlignment.Left;
             columnHeaderTotDiff.Text = MyWeight.Properties.Resources.FormResultsCHTotDiff;
             columnHeaderInfo = new System.Windows.Forms.ColumnHeader();
-            columnHeaderInfo.Width = (int)(45F);
+            columnHeaderInfo.Width = 45;
             columnHeaderInfo.TextAlign = System.Windows.Forms.HorizontalAlignment.Left;
             columnHeaderInfo.Text = MyWeight.Properties.Resources.FormResultsCHInfo;
 

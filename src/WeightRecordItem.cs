@@ -68,8 +68,8 @@ namespace MyWeight
             if (units == Units) return Weight;
             switch (units)
             {
-                case EUnits.Metric: return (float) Tools.PoundsToKilograms((double) Weight);
-                case EUnits.Imperial: return (float) Tools.KilogramsToPounds((double) Weight);
+                case EUnits.Metric: return (float) Tools.PoundsToKilograms(Weight);
+                case EUnits.Imperial: return (float) Tools.KilogramsToPounds(Weight);
             }
             return 0;
         }
@@ -79,8 +79,8 @@ namespace MyWeight
             if (units == Units) return Height;
             switch (units)
             {
-                case EUnits.Metric: return (float)Tools.InchesToCentimeters((double)Height);
-                case EUnits.Imperial: return (float)Tools.CentimetersToInches((double)Height);
+                case EUnits.Metric: return (float)Tools.InchesToCentimeters(Height);
+                case EUnits.Imperial: return (float)Tools.CentimetersToInches(Height);
             }
             return 0;
         }
