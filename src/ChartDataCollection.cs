@@ -402,10 +402,9 @@ namespace MyWeight
 			c.DrawRangeOpenPolygon(cpArrayList, System.Drawing.Color.LightGreen);
 
 			// new x-axe value calculation
-			float pom = c.GetXFactor(tempListCDI.Count - 1 <= 31 ? tempListCDI.Count - 1 : 30);
 			// Grid columns follow the number of day intervals up to 31; longer periods get 30
 			// columns.
-			float xFactorChart = xStep * pom;
+			float xFactorChart = xStep * c.GetXFactor(tempListCDI.Count - 1 <= 31 ? tempListCDI.Count - 1 : 30);
 
 			// number of y axe parts
 			int yDivisor = range < 10 ? 10 : 20;

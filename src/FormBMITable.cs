@@ -220,8 +220,7 @@ namespace MyWeight
 					else if ( weight < result[i].Weight )
 						{
 						// Otherwise the user's row is inserted before the first heavier row.
-						float bmi1 = BMIRangeCollection.CalculateBMI(height, weight, units);
-						result.Insert(i, new BMITableRecord(bmi1, weight, bmiRC.GetDescription(bmi1, ageInMonths, female), true));
+						result.Insert(i, new BMITableRecord(bmi, weight, bmiRC.GetDescription(bmi, ageInMonths, female), true));
 						add = true;
 						break;
 						}
@@ -232,8 +231,7 @@ namespace MyWeight
 					// users no marker row appears.
 					if (ageInMonths >= 24)
 						{
-						float bmi1 = BMIRangeCollection.CalculateBMI(height, weight, units);
-						result.Add(new BMITableRecord(bmi1, weight, bmiRC.GetDescription(bmi1, ageInMonths, female), true));
+						result.Add(new BMITableRecord(bmi, weight, bmiRC.GetDescription(bmi, ageInMonths, female), true));
 						}
 					}
 				}
