@@ -189,7 +189,7 @@ namespace MyWeight
 			{
 			pbIcon.Image = MyWeight.Properties.Resources.About;
 			labelVersion1.Text = MyWeight.Properties.Resources.FormAboutVersion + " " + Settings.ApplicationVersionNumber;
-			labelVersion2.Text = MyWeight.Properties.Resources.FormAboutPlatform + ": Pocket PC";
+			labelVersion2.Text = MyWeight.Properties.Resources.FormAboutPlatform + ": " + Settings._VersionDestination;
 			labelVersion3.Text = "build: " + Settings.ApplicationBuildNumber;
 			// The link texts carry no scheme and the click handlers add it, so these texts are
 			// also the link targets.

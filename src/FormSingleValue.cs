@@ -690,7 +690,7 @@ namespace MyWeight
                 float weight = float.Parse(tbWeight.Text.Trim());
                 // Each step is 0.1 up or down, and the result is clamped to the current unit's
                 // weight range. Unparsable text leaves the box unchanged.
-                weight += (increment ? FormSingleValue._WeightChangeStep : -0.1f);
+                weight += (increment ? FormSingleValue._WeightChangeStep : -FormSingleValue._WeightChangeStep);
 
                 if (weight < Settings.WeightMin(GetUnitsFromForm())) weight = Settings.WeightMin(GetUnitsFromForm());
                 if (weight > Settings.WeightMax(GetUnitsFromForm())) weight = Settings.WeightMax(GetUnitsFromForm());

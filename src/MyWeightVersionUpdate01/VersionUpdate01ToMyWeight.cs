@@ -234,9 +234,9 @@ namespace MyWeightVersionUpdate01
         {
             bool converted = false;
 
-            if (!File.Exists(Settings.ApplicationPath + "MyWeight.ini")) return;
+            if (!File.Exists(Settings.ApplicationPath + Settings.SettingsFileName)) return;
 
-            IniFile ifile = new IniFile(Settings.ApplicationPath + "MyWeight.ini");
+            IniFile ifile = new IniFile(Settings.ApplicationPath + Settings.SettingsFileName);
 
             // if no old profile exists, there is nothing to convert - break
             if (ifile.IniReadValue("Profile01", "FileName").Length == 0) return;
