@@ -262,18 +262,18 @@ namespace MyWeight
 			int range = (int) maxV - (int) minV;
 
 			// normalization for pretty view
-			int temp = 0;
+			int normalizedRange = 0;
 			// The range is rounded up to 5, 10 or the next multiple of 20, up to 580. Example: 13
 			// becomes 20. A range above 580 is left as it is.
-			if ( range <= 5 ) temp = 5;
-			else if ( range <= 10 ) temp = 10;
+			if ( range <= 5 ) normalizedRange = 5;
+			else if ( range <= 10 ) normalizedRange = 10;
 			else
 				{
 				for ( int i = 1; i < 30; i++ )
 					{
 					if ( range <= i * 20 )
 						{
-						temp = i * 20;
+						normalizedRange = i * 20;
 						break;
 						}
 					}
@@ -282,7 +282,7 @@ namespace MyWeight
 			// moves only while above zero. Example: 13 growing to 20 raises maxV by 4 and lowers
 			// minV by 3.
 			bool smax = true;
-			while ( range < temp )
+			while ( range < normalizedRange )
 				{
 				if ( smax == false && minV > 0.0F )
 					{

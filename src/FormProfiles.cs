@@ -64,8 +64,8 @@ namespace MyWeight
         {
             // Preselects the last used profile. If that file name matches no profile, the box is
             // left blank.
-            ProfileHeaderItem remFilePath = _Settings.PIC.GetProfileByFileName(_Settings.LastProfileFileName);
-            LoadComboBoxProfiles(remFilePath != null ? remFilePath.Name : "");
+            ProfileHeaderItem lastProfile = _Settings.PIC.GetProfileByFileName(_Settings.LastProfileFileName);
+            LoadComboBoxProfiles(lastProfile != null ? lastProfile.Name : "");
         }
         //-----------------------------------------------------------------------------
         private bool LoadComboBoxProfiles(string name)
@@ -130,9 +130,9 @@ namespace MyWeight
                 FormProfile fp = new FormProfile(FormProfile.EMode.NewProfile, phi, _Settings);
                 ChildShowDialogBegin();
                 // The result is read before ChildShowDialogEnd disposes the child form.
-                bool rr = (fp.ShowDialog() == DialogResult.OK);
+                bool ok = (fp.ShowDialog() == DialogResult.OK);
                 ChildShowDialogEnd(fp);
-                if (rr)
+                if (ok)
                     LoadComboBoxProfiles(phi.Name);
             }
             else
@@ -147,9 +147,9 @@ namespace MyWeight
             {
                 FormProfile fp = new FormProfile(FormProfile.EMode.EditProfile, phi, _Settings);
                 ChildShowDialogBegin();
-                bool rr = (fp.ShowDialog() == DialogResult.OK);
+                bool ok = (fp.ShowDialog() == DialogResult.OK);
                 ChildShowDialogEnd(fp);
-                if (rr)
+                if (ok)
                     LoadComboBoxProfiles(phi.Name);
             }
             else
@@ -163,9 +163,9 @@ namespace MyWeight
             {
                 FormProfile fp = new FormProfile(FormProfile.EMode.DeleteProfile, phi, _Settings);
                 ChildShowDialogBegin();
-                bool rr = (fp.ShowDialog() == DialogResult.OK);
+                bool ok = (fp.ShowDialog() == DialogResult.OK);
                 ChildShowDialogEnd(fp);
-                if (rr)
+                if (ok)
                     LoadComboBoxProfiles("");
             }
             else

@@ -43,11 +43,11 @@ namespace MyWeight
         /// <summary>
         /// Orientation code: 1 is normal, 2 is turned right. Written by ResetMenu.
         /// </summary>
-        public static int SessionParam1;
+        public static int SessionOrientation;
         /// <summary>
         /// Period code: 1 all, 2 year, 3 month, 4 week, 5 custom. Written by ResetMenu.
         /// </summary>
-        public static int SessionParam2;
+        public static int SessionPeriod;
         /// <summary>
         /// Custom range start. It is saved only when the chart paints in custom mode.
         /// </summary>
@@ -85,8 +85,8 @@ namespace MyWeight
         /// </summary>
         static FormResults()
         {
-            SessionParam1 = 1;
-            SessionParam2 = 3;
+            SessionOrientation = 1;
+            SessionPeriod = 3;
             SessionDateFrom = DateTime.Now.Date.AddMonths(-1);
             SessionDateTo = DateTime.Now.Date;
         }
@@ -215,43 +215,43 @@ namespace MyWeight
         /// </summary>
         private void menuItemNormal_Click(object sender, EventArgs e)
         {
-            ResetMenu(1, GetParam2());
+            ResetMenu(1, GetPeriod());
             pbChart.Refresh();
         }
 
         private void menuItemTurnedRight_Click(object sender, EventArgs e)
         {
-            ResetMenu(2, GetParam2());
+            ResetMenu(2, GetPeriod());
             pbChart.Refresh();
         }
 
         private void menuItemAll_Click(object sender, EventArgs e)
         {
-            ResetMenu(GetParam1(), 1);
+            ResetMenu(GetOrientation(), 1);
             pbChart.Refresh();
         }
 
         private void menuItemYear_Click(object sender, EventArgs e)
         {
-            ResetMenu(GetParam1(), 2);
+            ResetMenu(GetOrientation(), 2);
             pbChart.Refresh();
         }
 
         private void menuItemMonth_Click(object sender, EventArgs e)
         {
-            ResetMenu(GetParam1(), 3);
+            ResetMenu(GetOrientation(), 3);
             pbChart.Refresh();
         }
 
         private void menuItemWeek_Click(object sender, EventArgs e)
         {
-            ResetMenu(GetParam1(), 4);
+            ResetMenu(GetOrientation(), 4);
             pbChart.Refresh();
         }
 
         private void menuItemCustom_Click(object sender, EventArgs e)
         {
-            ResetMenu(GetParam1(), 5);
+            ResetMenu(GetOrientation(), 5);
             pbChart.Refresh();
         }
 
@@ -352,8 +352,8 @@ namespace MyWeight
             LoadResultsLists();
 
             // This restores the menu checks from the session values. The chart paint reads those
-            // checks back through GetParam1 and GetParam2.
-            ResetMenu(FormResults.SessionParam1, FormResults.SessionParam2);
+            // checks back through GetOrientation and GetPeriod.
+            ResetMenu(FormResults.SessionOrientation, FormResults.SessionPeriod);
         }
 
         /// <summary>
@@ -656,17 +656,17 @@ namespace MyWeight
         /// </summary>
         private void tabControl_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ResetMenu(GetParam1(), GetParam2());
+            ResetMenu(GetOrientation(), GetPeriod());
         }
 
         /// <summary>
         /// Updates menu checks, enabling and chart layout, and stores both codes in the session
         /// statics.
         /// </summary>
-        private void ResetMenu(int param1, int param2)
+        private void ResetMenu(int orientation, int period)
         {
-            FormResults.SessionParam1 = param1;
-            FormResults.SessionParam2 = param2;
+            FormResults.SessionOrientation = orientation;
+            FormResults.SessionPeriod = period;
 
             // Tab indices follow the order in InitializeComponent: 0 chart, 1 list, 2 weeks. New,
             // edit and delete need the list selection, so they work only on tab 1.
@@ -676,14 +676,14 @@ namespace MyWeight
             
             // View settings affect only the chart, so they are enabled only on tab 0.
             menuItemView.Enabled = tabControl.SelectedIndex == 0;
-            menuItemNormal.Checked = param1 == 1;
-            menuItemTurnedRight.Checked = param1 == 2;
+            menuItemNormal.Checked = orientation == 1;
+            menuItemTurnedRight.Checked = orientation == 2;
             
-            menuItemAll.Checked = param2 == 1;
-            menuItemYear.Checked = param2 == 2;
-            menuItemMonth.Checked = param2 == 3;
-            menuItemWeek.Checked = param2 == 4;
-            menuItemCustom.Checked = param2 == 5;
+            menuItemAll.Checked = period == 1;
+            menuItemYear.Checked = period == 2;
+            menuItemMonth.Checked = period == 3;
+            menuItemWeek.Checked = period == 4;
+            menuItemCustom.Checked = period == 5;
 
             // The custom period shows the date pickers and shrinks the chart to fit below them.
             // Other periods give the chart the whole panel.
@@ -704,37 +704,37 @@ namespace MyWeight
         /// <summary>
         /// Anything other than normal is treated as turned right (2).
         /// </summary>
-        private int GetParam1()
+        private int GetOrientation()
         {
-            int param1 = 0;
+            int orientation = 0;
 
             if (menuItemNormal.Checked)
-                param1 = 1;
+                orientation = 1;
             else
-                param1 = 2;
+                orientation = 2;
 
-            return param1;
+            return orientation;
         }
 
         /// <summary>
         /// If no earlier item is checked, custom (5) is the fallback.
         /// </summary>
-        private int GetParam2()
+        private int GetPeriod()
         {
-            int param2 = 0;
+            int period = 0;
 
             if (menuItemAll.Checked)
-                param2 = 1;
+                period = 1;
             else if (menuItemYear.Checked)
-                param2 = 2;
+                period = 2;
             else if (menuItemMonth.Checked)
-                param2 = 3;
+                period = 3;
             else if (menuItemWeek.Checked)
-                param2 = 4;
+                period = 4;
             else
-                param2 = 5;
+                period = 5;
 
-            return param2;
+            return period;
         }
 
 
@@ -746,41 +746,41 @@ namespace MyWeight
         private void pbChart_Paint(object sender, PaintEventArgs e)
         {
             // The lower bound stays at 1900 for "all", which in practice means no lower limit.
-            DateTime f = new DateTime(1900, 1, 1);
+            DateTime dateFrom = new DateTime(1900, 1, 1);
             // Year, month and week are counted back from the last recorded date, not from today.
             // This keeps a chart from going empty after a gap in entries.
-            DateTime t = _ChartDataCollection.LastRecordDate;
+            DateTime dateTo = _ChartDataCollection.LastRecordDate;
 
-            switch (GetParam2())
+            switch (GetPeriod())
             {
                 case 2:
                     // For example, a last entry on 10 March gives a range starting 10 March of the
                     // previous year.
-                    f = t.AddYears(-1);
+                    dateFrom = dateTo.AddYears(-1);
                     break;
                 case 3:
-                    f = t.AddMonths(-1);
+                    dateFrom = dateTo.AddMonths(-1);
                     break;
                 case 4:
-                    f = t.AddDays(-7);
+                    dateFrom = dateTo.AddDays(-7);
                     break;
                 case 5:
                     // The custom range is taken directly from the pickers. No ordering between
                     // from and to is enforced here.
-                    f = dtDateFrom.Value;
-                    t = dtDateTo.Value;
+                    dateFrom = dtDateFrom.Value;
+                    dateTo = dtDateTo.Value;
 
                     // The custom range is saved for the session only when a custom chart is
                     // painted.
-                    FormResults.SessionDateFrom = f;
-                    FormResults.SessionDateTo = t;
+                    FormResults.SessionDateFrom = dateFrom;
+                    FormResults.SessionDateTo = dateTo;
 
                     break;
             }
 
             // Height is passed before width, and orientation 1 maps to normal while anything else
             // maps to turned right.
-            _ChartDataCollection.DrawChart(e.Graphics, pbChart.Height, pbChart.Width, f, t, (GetParam1() == 1 ? GraphicsTools.EOrientation.Normal : GraphicsTools.EOrientation.TurnedRight));
+            _ChartDataCollection.DrawChart(e.Graphics, pbChart.Height, pbChart.Width, dateFrom, dateTo, (GetOrientation() == 1 ? GraphicsTools.EOrientation.Normal : GraphicsTools.EOrientation.TurnedRight));
         }
 
         /// <summary>
