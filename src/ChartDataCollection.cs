@@ -152,7 +152,7 @@ namespace MyWeight
 		private void GenerateData(DataFile df)
 			{
 			EUnits eu = df.Profile.Units;
-			BMIRangeCollection rrc = new BMIRangeCollection();
+			BMIRangeCollection brc = new BMIRangeCollection();
 
 			ChartDataItem lastCDI = null;
 
@@ -183,8 +183,8 @@ namespace MyWeight
 							DateTime date = lastCDI.Date.AddDays(j);
 							ChartDataItem newCDI = new ChartDataItem(date, weight, height,
 								BMIRangeCollection.CalculateBMI(height, weight, eu),
-								rrc.ExpectedWeightMin(height, Tools.AgeInMonths(df.Profile.BirthDay, date), df.Profile.SexFemale, eu),
-								rrc.ExpectedWeightMax(height, Tools.AgeInMonths(df.Profile.BirthDay, date), df.Profile.SexFemale, eu));
+								brc.ExpectedWeightMin(height, Tools.AgeInMonths(df.Profile.BirthDay, date), df.Profile.SexFemale, eu),
+								brc.ExpectedWeightMax(height, Tools.AgeInMonths(df.Profile.BirthDay, date), df.Profile.SexFemale, eu));
 							_ListCDI.Add(newCDI);
 							}
 						}
@@ -192,8 +192,8 @@ namespace MyWeight
 
 				lastCDI = new ChartDataItem(wri.Date, wri.WeightInUnits(eu), wri.HeightInUnits(eu),
 					BMIRangeCollection.CalculateBMI(wri.HeightInUnits(eu), wri.WeightInUnits(eu), eu),
-					rrc.ExpectedWeightMin(wri.HeightInUnits(eu), Tools.AgeInMonths(df.Profile.BirthDay, wri.Date), df.Profile.SexFemale, eu),
-					rrc.ExpectedWeightMax(wri.HeightInUnits(eu), Tools.AgeInMonths(df.Profile.BirthDay, wri.Date), df.Profile.SexFemale, eu));
+					brc.ExpectedWeightMin(wri.HeightInUnits(eu), Tools.AgeInMonths(df.Profile.BirthDay, wri.Date), df.Profile.SexFemale, eu),
+					brc.ExpectedWeightMax(wri.HeightInUnits(eu), Tools.AgeInMonths(df.Profile.BirthDay, wri.Date), df.Profile.SexFemale, eu));
 				_ListCDI.Add(lastCDI);
 				}
 			}
