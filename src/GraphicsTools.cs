@@ -134,7 +134,7 @@ namespace MyWeight
       _P.Color = Color.Red;
       _B.Color = Color.Red;
 
-      int labelHeight = (_Orientation == EOrientation.Normal) ? -7 : -7;
+      int labelHeight = -7;
 
       DoDrawLine(_P, 0, 0, this.Width - 1, 0);
       // Tick count is floor(Width / step). Width 230 and step 50 give ticks at 50, 100, 150 and
@@ -157,7 +157,7 @@ namespace MyWeight
       _P.Color = Color.Red;
       _B.Color = Color.Red;
 
-      int labelHeight = (_Orientation == EOrientation.Normal) ? 7 : 7;
+      int labelHeight = 7;
 
       DoDrawLine(_P, 0, 0, 0, this.Height - 1);
       int iStepsCnt = (int)(this.Height / stepYvalue);
@@ -240,7 +240,7 @@ namespace MyWeight
         //---------
         // Get bounding rectangle for text
         //---------
-        Font f = CreateRotatedFont("Tahoma", 10, 0f + angle);
+        Font f = CreateRotatedFont("Tahoma", 10, angle);
         SizeF sf = _G.MeasureString(text, f);
 
         // Unrotated text box anchored at its top-left, extending right by the width and down by
