@@ -51,6 +51,15 @@ namespace MyWeight
             }
         }
         //--------------------------------------------------------------------
+        public void ProfileFollowsLastRecord()
+        {
+            // The profile takes height and units from LastRecord. With no records the profile
+            // values stay as they are.
+            if (LastRecord == null) return;
+            _Profile.Height = LastRecord.Height;
+            _Profile.Units = LastRecord.Units;
+        }
+        //--------------------------------------------------------------------
         public WeightRecordItem FindRecordByDate(DateTime date)
         {
             for (int i = 0; i < _Records.Count; i++)

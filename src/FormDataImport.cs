@@ -131,13 +131,7 @@ namespace MyWeight
           //---------
           // save last height and last units into profile record
           //---------
-          if (df.LastRecord != null)
-          {
-            // The profile takes height and units from LastRecord. With no records the profile
-            // values stay as read.
-            df.Profile.Height = df.LastRecord.Height;
-            df.Profile.Units = df.LastRecord.Units;
-          }
+          df.ProfileFollowsLastRecord();
           if (!WriteDataFile(df))
             return;
         }

@@ -475,10 +475,9 @@ namespace MyWeight
                         _DataFile.RemoveDuplicates();
                     }
 
-                    // LastRecord is never null here because a record was just added or updated;
-                    // the profile height and units follow it.
-                    _DataFile.Profile.Height = _DataFile.LastRecord.Height;
-                    _DataFile.Profile.Units = _DataFile.LastRecord.Units;
+                    // A record was just added or updated, so the profile height and units follow
+                    // the newest one.
+                    _DataFile.ProfileFollowsLastRecord();
                     if (!WriteDataFile(_DataFile)) return false;
                     break;
 
@@ -503,8 +502,7 @@ namespace MyWeight
                         _DataFile.DeleteRecordByDate(_WeightRecord.Date);
                     _DataFile.UpdateRecordByDate(precDate, _WeightRecord);
 
-                    _DataFile.Profile.Height = _DataFile.LastRecord.Height;
-                    _DataFile.Profile.Units = _DataFile.LastRecord.Units;
+                    _DataFile.ProfileFollowsLastRecord();
                     if (!WriteDataFile(_DataFile)) return false;
                     break;
 
@@ -514,11 +512,7 @@ namespace MyWeight
 
                     // After deleting the last remaining record there is no LastRecord, so the
                     // profile height and units keep their previous values.
-                    if (_DataFile.LastRecord != null)
-                    {
-                        _DataFile.Profile.Height = _DataFile.LastRecord.Height;
-                        _DataFile.Profile.Units = _DataFile.LastRecord.Units;
-                    }
+                    _DataFile.ProfileFollowsLastRecord();
 
                     if (!WriteDataFile(_DataFile)) return false;
                     break;
